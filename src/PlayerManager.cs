@@ -107,6 +107,7 @@ public class PlayerManager : MonoBehaviour
         jumpPotionCount = 0;
         attackPotionCount = 0;
         hpPotionCount = 1;
+        speedPotion = false; jumpPotion = false;
         isDied = false;
         Timer.timer = 0;
     }

@@ -36,7 +36,7 @@ public class Shop : MonoBehaviour
         }
         if (isOnTrigger)
         {
-            shopHint.gameObject.SetActive(true);
+            shopHint.gameObject.SetActive(!PlayerManager.isInShop);
             // B toggles the shop; the game freezes while the shop is open.
             if (Input.GetKeyDown(KeyCode.B))
             {
