@@ -17,8 +17,8 @@ public static class Scenes
         Engine.Register(0, MainMenuScene);
         Engine.Register(1, HelpScene);
         Engine.Register(2, LevelsScene);
-        Engine.Register(3, LevelScene);
-        Engine.Register(4, LevelScene);
+        Engine.Register(3, () => LevelScene(1));
+        Engine.Register(4, () => LevelScene(2));
     }
 
     private static GameObject Make(string name, GameObject parent = null, float x = 0, float y = 0, bool active = true, bool ui = false)
@@ -165,7 +165,7 @@ public static class Scenes
         return zone.AddComponent<T>();
     }
 
-    private static void LevelScene()
+    private static void LevelScene(int number)
     {
         Box<TilemapCollider2D>(Make("Ground", x: 60, y: -0.5f), 140, 1);
 
@@ -199,6 +199,7 @@ public static class Scenes
         manager.jumpPotionCountText = Text("Jump Potions", hud, "");
         manager.attackPotionCountText = Text("Attack Potions", hud, "");
         manager.hpPotionCountText = Text("HP Potions", hud, "");
+        Text("Level", hud, $"Level {number}");
         var time = Text("Timer", hud, "00:00");
         time.gameObject.AddComponent<Timer>().Set("time", time);
 
