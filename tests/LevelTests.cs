@@ -47,7 +47,7 @@ public class LevelTests
         Assert.Contains("(sound: Sword Sound)", swing);
         Assert.Contains("red", Play.Part("Ghost", "Sprite"));
         Assert.Contains("\"1\"", Play.Line("Coins"));
-        Assert.DoesNotContain("Sound", Play.Output(() => { Engine.Run(1, KeyCode.F); Engine.Run(20); }).Replace("Hit Sound", ""));
+        Assert.DoesNotContain("Sound", Play.Output(() => { Engine.Run(15); Engine.Run(1, KeyCode.F); Engine.Run(20); }).Replace("Hit Sound", ""));
     }
 
     [Fact]
@@ -313,10 +313,10 @@ public class LevelTests
         Play.EnterLevel();
         Engine.Run(100, KeyCode.D);
         Engine.Run(1, KeyCode.Escape);
-        float x = Play.X("Samurai");
+        (float x, string time) = (Play.X("Samurai"), Play.Line("Timer"));
         Engine.Run(50, KeyCode.D);
         Assert.True(Play.Shown("Pause Menu"));
-        Assert.Equal(x, Play.X("Samurai"));
+        Assert.Equal((x, time), (Play.X("Samurai"), Play.Line("Timer")));
         Engine.Run(1, KeyCode.Escape);
         Assert.False(Play.Shown("Pause Menu"));
         Engine.Run(1, KeyCode.Escape);
