@@ -323,6 +323,7 @@ public class LevelTests
         Engine.Click("Resume");
         Engine.Run(50, KeyCode.D);
         Assert.True(Play.X("Samurai") > x + 3);
+        Engine.Run(1, KeyCode.Q);
         Engine.Run(1, KeyCode.Escape);
         Engine.Click("Menu");
         Engine.Run(2);
@@ -330,8 +331,9 @@ public class LevelTests
         Assert.Equal(11, Assert.Single(Play.SaveFile()).coins);
         Play.EnterLevel("Other1");
         Assert.Contains("\"0\"", Play.Line("Coins"));
+        Engine.Run(1, KeyCode.Q);
         Engine.Run(50, KeyCode.D);
-        Assert.True(Play.X("Samurai") > 3);
+        Assert.Equal(8, Play.X("Samurai"), 0.1);
     }
 
     [Fact]
