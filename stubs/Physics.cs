@@ -98,14 +98,15 @@ namespace UnityEngine
         internal static void Step()
         {
             var live = Live();
-            foreach (var body in live.Select(c => c.Body).Where(b => b != null && b.gravityScale > 0).Distinct().ToList())
+            var bodyOf = live.ToDictionary(c => c, c => c.Body);
+            foreach (var body in bodyOf.Values.Where(b => b != null && b.gravityScale > 0).Distinct().ToList())
             {
                 body.velocity.y -= 9.81f * body.gravityScale * Time.deltaTime;
                 body.transform.position += (Vector3)(body.velocity * Time.deltaTime);
                 if (body.velocity.y > 0) continue;
                 foreach (var own in live.Where(c => c.gameObject == body.gameObject && !c.isTrigger))
                 {
-                    foreach (var ground in live.Where(g => !g.isTrigger && g.Body == null && own.Touches(g)))
+                    foreach (var ground in live.Where(g => !g.isTrigger && bodyOf[g] == null && own.Touches(g)))
                     {
                         float lift = ground.Center.y + ground.Half.y - (own.Center.y - own.Half.y);
                         body.transform.position += new Vector3(0, lift, 0);
@@ -120,7 +121,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < live.Count; j++)
                 {
                     Collider2D a = live[i], b = live[j];
-                    Rigidbody2D bodyA = a.Body, bodyB = b.Body;
+                    Rigidbody2D bodyA = bodyOf[a], bodyB = bodyOf[b];
                     if ((bodyA == null && bodyB == null) || bodyA == bodyB || !a.Touches(b)) continue;
                     touching.Add((a, b));
                     if (contacts.Contains((a, b))) continue;
