@@ -209,7 +209,9 @@ public class LevelTests
     [Fact]
     public void GhostAndGolemWalkUpStopShortAttackAndWalkHome()
     {
-        Play.NewGame(new[] { Play.Saved("Player1") }.Select(p => { p.attack = 5; return p; }).ToArray());
+        var saved = Play.Saved("Player1");
+        saved.attack = 5;
+        Play.NewGame(saved);
         Play.EnterLevel();
         Play.Teleport(36);
         Engine.Run(200);
