@@ -145,6 +145,7 @@ public class Archer : Entity
             anim.SetInteger("state", 2);
             // The collider is disabled so a dying archer cannot be hit again and pay out twice.
             bc.enabled = false;
+            StopAllCoroutines();
             PlayerManager.numberOfCoins++;
             Destroy(gameObject, 2);
             Destroy(archerHolder, 2);

@@ -116,6 +116,8 @@ namespace UnityEngine
 
         public void StartCoroutine(IEnumerator routine) => Engine.Step(this, routine);
 
+        public void StopAllCoroutines() => Engine.StopCoroutines(this);
+
         public static void print(object message) => Console.WriteLine(message);
     }
 

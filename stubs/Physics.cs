@@ -124,23 +124,26 @@ namespace UnityEngine
                     Rigidbody2D bodyA = bodyOf[a], bodyB = bodyOf[b];
                     if ((bodyA == null && bodyB == null) || bodyA == bodyB || !a.Touches(b)) continue;
                     touching.Add((a, b));
-                    if (contacts.Contains((a, b))) continue;
-                    if (a.isTrigger || b.isTrigger)
-                    {
-                        Engine.Send(a.gameObject, "OnTriggerEnter2D", b);
-                        Engine.Send(b.gameObject, "OnTriggerEnter2D", a);
-                    }
-                    else
-                    {
-                        Engine.Send(a.gameObject, "OnCollisionEnter2D", new Collision2D(b.gameObject));
-                        Engine.Send(b.gameObject, "OnCollisionEnter2D", new Collision2D(a.gameObject));
-                    }
                 }
             }
+            // Ended contacts are told first, as the engine tells them when an object is hidden.
             foreach (var (a, b) in contacts.Where(p => !touching.Contains(p) && (p.Item1.isTrigger || p.Item2.isTrigger)))
             {
                 if (a.gameObject.activeInHierarchy) Engine.Send(a.gameObject, "OnTriggerExit2D", b);
                 if (b.gameObject.activeInHierarchy) Engine.Send(b.gameObject, "OnTriggerExit2D", a);
+            }
+            foreach (var (a, b) in touching.Where(p => !contacts.Contains(p)))
+            {
+                if (a.isTrigger || b.isTrigger)
+                {
+                    Engine.Send(a.gameObject, "OnTriggerEnter2D", b);
+                    Engine.Send(b.gameObject, "OnTriggerEnter2D", a);
+                }
+                else
+                {
+                    Engine.Send(a.gameObject, "OnCollisionEnter2D", new Collision2D(b.gameObject));
+                    Engine.Send(b.gameObject, "OnCollisionEnter2D", new Collision2D(a.gameObject));
+                }
             }
             contacts = touching;
         }

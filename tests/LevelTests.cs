@@ -179,6 +179,8 @@ public class LevelTests
         Assert.True(Play.Shown("Buy Samurai"));
         Assert.Equal(5, Play.Count("alive heart"));
         Engine.Run(1, KeyCode.B);
+        Engine.Run(1);
+        Assert.True(Play.Shown("Shop Hint"));
         Engine.Run(25, KeyCode.A);
         Engine.Run(150);
         Assert.Equal(Play.X("Archer"), Play.X("Camera"), 0.05);
@@ -249,6 +251,7 @@ public class LevelTests
         Assert.Contains("\"1\"", Play.Line("Coins"));
         Engine.Run(100);
         Assert.False(Play.Shown("Archer Tower"));
+        Assert.Equal(4, Play.Count("alive heart"));
     }
 
     [Fact]
