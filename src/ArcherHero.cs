@@ -331,12 +331,12 @@ public class ProjectileHero : MonoBehaviour
     }
     
     /// <summary>
-    /// Animation-event callback from the explode clip. Damage is an area hit centred 0.4 right of
+    /// Animation-event callback from the explode clip. Damage is an area hit centred 0.4 ahead of
     /// the arrow with radius 1.2, applied to non-trigger colliders on the enemy mask.
     /// </summary>
     private void OnAttack(){
         
-        Collider2D[] heroInTrigger = Physics2D.OverlapCircleAll(new Vector2(transform.position.x + 0.4f, transform.position.y), 1.2f, enemy);
+        Collider2D[] heroInTrigger = Physics2D.OverlapCircleAll(new Vector2(transform.position.x + 0.4f * direction, transform.position.y), 1.2f, enemy);
         for (int i = 0; i < heroInTrigger.Length; i++)
         {
             if(!heroInTrigger[i].isTrigger){

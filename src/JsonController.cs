@@ -14,7 +14,7 @@ public class JsonController
     private string path;
     public void Save(string nickname, string currentCharacter, int hp, int level, float speed, float jumpForce, int attack, int potionSpeed, int potionJump, int potionAttack, int potionHP, int coins, bool isDead)
     {
-        path = Path.Combine(Application.dataPath, "Save.json");
+        path = Path.Combine(Application.persistentDataPath, "Save.json");
 
         player.nickname = nickname;
         player.currentCharacter = currentCharacter;
@@ -79,7 +79,7 @@ public class JsonController
     private (bool,List<PlayerInfo>) CheckPreviousSave(string nickname)
     {
         bool hasPrevSave = default;
-        path = Path.Combine(Application.dataPath, "Save.json");
+        path = Path.Combine(Application.persistentDataPath, "Save.json");
 
         string[] jsonDataStrings = File.ReadAllLines(path);
 
@@ -108,7 +108,7 @@ public class JsonController
     public (bool,PlayerInfo) GetSaveByNickname(string nickname)
     {
         bool nicknameExists = false;
-        path = Path.Combine(Application.dataPath, "Save.json");
+        path = Path.Combine(Application.persistentDataPath, "Save.json");
         if (File.Exists(path))
         {
             string[] jsonDataStrings = File.ReadAllLines(path);
@@ -137,7 +137,7 @@ public class JsonController
     /// </summary>
     public static List<PlayerInfo> GetParticipants()
     {
-        string path = Path.Combine(Application.dataPath, "Save.json");
+        string path = Path.Combine(Application.persistentDataPath, "Save.json");
         if (File.Exists(path))
         {
             string[] jsonDataStrings = File.ReadAllLines(path);

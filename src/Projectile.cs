@@ -56,7 +56,7 @@ public class Projectile : MonoBehaviour
     /// </summary>
     private void OnAttack()
     {
-        Collider2D hitEnemy = Physics2D.OverlapCircle(new Vector2(transform.position.x + 0.4f, transform.position.y), 1f, hero);
+        Collider2D hitEnemy = Physics2D.OverlapCircle(new Vector2(transform.position.x + 0.4f * direction, transform.position.y), 1f, hero);
         if (hitEnemy != null)
         {
             StartCoroutine(EnemyOnAttack(hitEnemy));

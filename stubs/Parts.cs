@@ -34,7 +34,7 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static string dataPath { get; set; } = Directory.GetCurrentDirectory();
+        public static string persistentDataPath { get; set; } = Directory.GetCurrentDirectory();
 
         public static void Quit() => Engine.quitting = true;
     }

@@ -12,7 +12,7 @@ using Xunit;
 
 public static class Play
 {
-    private static string SavePath => Path.Combine(Application.dataPath, "Save.json");
+    private static string SavePath => Path.Combine(Application.persistentDataPath, "Save.json");
 
     // New-game values, an empty save folder, and the main menu with the help over it.
     public static void NewGame(params PlayerInfo[] saved)
@@ -21,7 +21,7 @@ public static class Play
         PlayerManager.Default();
         PauseMenu.isGamePaused = false;
         GameProcessManager.nickname = null;
-        Application.dataPath = Directory.CreateTempSubdirectory().FullName;
+        Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
         if (saved.Length > 0) File.WriteAllText(SavePath, string.Join(Environment.NewLine, saved.Select(p => JsonConvert.SerializeObject(p))));
         Scenes.Register();
         SceneManager.LoadScene(0);
