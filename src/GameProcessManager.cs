@@ -73,20 +73,7 @@ public class GameProcessManager : MonoBehaviour
 
     public static void ExportGameProgress()
     {
-        var activeCharacter = PlayerManager.activeCharacter;
-        var lives = PlayerManager.lives;
-        var level = PlayerManager.level;
-        var speed = PlayerManager.speed;
-        var jumpForce = PlayerManager.jumpForce;
-        var damage = PlayerManager.damage;
-        var speedPotionCount = PlayerManager.speedPotionCount;
-        var jumpPotionCount = PlayerManager.jumpPotionCount;
-        var attackPotionCount = PlayerManager.attackPotionCount;
-        var hpPotionCount = PlayerManager.hpPotionCount;
-        var numberOfCoins = PlayerManager.numberOfCoins;
         // The timer value is not passed here; Save reads Timer.timer itself.
-        var isDied = PlayerManager.isDied;
-
-        jsonController.Save(nickname, activeCharacter, lives, level, speed, jumpForce, damage, speedPotionCount, jumpPotionCount, attackPotionCount, hpPotionCount, numberOfCoins, isDied);
+        jsonController.Save(nickname, PlayerManager.activeCharacter, PlayerManager.lives, PlayerManager.level, PlayerManager.speed, PlayerManager.jumpForce, PlayerManager.damage, PlayerManager.speedPotionCount, PlayerManager.jumpPotionCount, PlayerManager.attackPotionCount, PlayerManager.hpPotionCount, PlayerManager.numberOfCoins, PlayerManager.isDied);
     }
 }
