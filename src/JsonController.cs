@@ -36,10 +36,8 @@ public class JsonController
         {
             // Collects every other player's line and reports whether this nickname already had
             // one.
-            var result = CheckPreviousSave(nickname);
-            bool flag = result.Item1;
-            var lastDTOs = result.Item2;
-            if (flag)
+            var (hasPrevSave, lastDTOs) = CheckPreviousSave(nickname);
+            if (hasPrevSave)
             {
                 // The file is truncated first and then rebuilt line by line, dropping this
                 // player's old line and adding the new one at the end.
@@ -78,7 +76,7 @@ public class JsonController
     /// </summary>
     private (bool,List<PlayerInfo>) CheckPreviousSave(string nickname)
     {
-        bool hasPrevSave = default;
+        bool hasPrevSave = false;
         path = Path.Combine(Application.persistentDataPath, "Save.json");
 
         string[] jsonDataStrings = File.ReadAllLines(path);
@@ -90,7 +88,7 @@ public class JsonController
 
             if (dto.nickname != nickname)
             {
-                lastStoredPlayerDtos.Add(JsonConvert.DeserializeObject<PlayerInfo>(jsonDataStrings[i]));
+                lastStoredPlayerDtos.Add(dto);
             }
             else
             {
@@ -120,7 +118,7 @@ public class JsonController
                 // If a nickname occurs on several lines, the last one wins.
                 if (dto.nickname == nickname)
                 {
-                    currentPlayer = JsonConvert.DeserializeObject<PlayerInfo>(jsonDataStrings[i]);
+                    currentPlayer = dto;
                     nicknameExists = true;
 
                 }
