@@ -35,17 +35,17 @@ public class FlyingDemonChaseControl : MonoBehaviour
     {
         // True when every slot is null, meaning all demons are gone, and the zone then removes
         // itself.
-        bool demonsCount = true;
+        bool areAllDemonsGone = true;
 
         for(int i = 0; i < demonsArray.Length; i++)
         {
             if(demonsArray[i] != null)
             {
-                demonsCount = false;
+                areAllDemonsGone = false;
             }
         }
 
-        if(demonsCount)
+        if(areAllDemonsGone)
         {
             Destroy(gameObject);
         }

@@ -34,17 +34,17 @@ public class GhostDemonChaseControl : MonoBehaviour
     private void Update()
     {
         // True only when every slot is null; the zone then destroys itself.
-        bool demonsCount = true;
+        bool areAllDemonsGone = true;
 
         for (int i = 0; i < demonsArray.Length; i++)
         {
             if (demonsArray[i] != null)
             {
-                demonsCount = false;
+                areAllDemonsGone = false;
             }
         }
 
-        if (demonsCount)
+        if (areAllDemonsGone)
         {
             Destroy(gameObject);
         }

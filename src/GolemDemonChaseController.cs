@@ -33,17 +33,17 @@ public class GolemDemonChaseController : MonoBehaviour
     private void Update()
     {
         // True only when all slots are null; the zone then removes itself.
-        bool demonsCount = true;
+        bool areAllDemonsGone = true;
 
         for (int i = 0; i < demonsArray.Length; i++)
         {
             if (demonsArray[i] != null)
             {
-                demonsCount = false;
+                areAllDemonsGone = false;
             }
         }
 
-        if (demonsCount)
+        if (areAllDemonsGone)
         {
             Destroy(gameObject);
         }
