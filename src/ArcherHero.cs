@@ -336,12 +336,12 @@ public class ProjectileHero : MonoBehaviour
     /// </summary>
     private void OnAttack(){
         
-        Collider2D[] heroInTrigger = Physics2D.OverlapCircleAll(new Vector2(transform.position.x + 0.4f * direction, transform.position.y), 1.2f, enemy);
-        for (int i = 0; i < heroInTrigger.Length; i++)
+        Collider2D[] enemiesInRange = Physics2D.OverlapCircleAll(new Vector2(transform.position.x + 0.4f * direction, transform.position.y), 1.2f, enemy);
+        for (int i = 0; i < enemiesInRange.Length; i++)
         {
-            if(!heroInTrigger[i].isTrigger){
-                StartCoroutine(EnemyOnAttack(heroInTrigger[i]));
-                heroInTrigger[i].GetComponent<Entity>().GetDamage(PlayerManager.damage);
+            if(!enemiesInRange[i].isTrigger){
+                StartCoroutine(EnemyOnAttack(enemiesInRange[i]));
+                enemiesInRange[i].GetComponent<Entity>().GetDamage(PlayerManager.damage);
             }
         }
     }

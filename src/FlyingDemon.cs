@@ -214,12 +214,12 @@ public class FlyingDemon : Entity
 
     private IEnumerator HeroOnAttack(Collider2D hero)
     {
-        var enemyColor = hero.GetComponentInChildren<SpriteRenderer>();
+        var heroColor = hero.GetComponentInChildren<SpriteRenderer>();
         // Tints the hit hero red for 0.2 s, then resets to white rather than to any earlier
         // colour.
-        enemyColor.color = new Color(1.0f, 0.4375f, 0.4375f);
+        heroColor.color = new Color(1.0f, 0.4375f, 0.4375f);
         yield return new WaitForSeconds(0.2f);
-        enemyColor.color = new Color(1f, 1f, 1f);
+        heroColor.color = new Color(1f, 1f, 1f);
     }
 
     /// <summary>

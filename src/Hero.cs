@@ -190,12 +190,12 @@ public class Hero : MonoBehaviour
     /// attack point.
     /// </summary>
     private void OnAttack(){
-        Collider2D[] heroInTrigger = Physics2D.OverlapCircleAll(attackPosCollider.bounds.center, attackRange, enemy);
-        for (int i = 0; i < heroInTrigger.Length; i++)
+        Collider2D[] enemiesInRange = Physics2D.OverlapCircleAll(attackPosCollider.bounds.center, attackRange, enemy);
+        for (int i = 0; i < enemiesInRange.Length; i++)
         {
-            if(!heroInTrigger[i].isTrigger){
-                StartCoroutine(EnemyOnAttack(heroInTrigger[i]));
-                heroInTrigger[i].GetComponent<Entity>().GetDamage(PlayerManager.damage);
+            if(!enemiesInRange[i].isTrigger){
+                StartCoroutine(EnemyOnAttack(enemiesInRange[i]));
+                enemiesInRange[i].GetComponent<Entity>().GetDamage(PlayerManager.damage);
             }
         }
     }

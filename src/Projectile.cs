@@ -56,30 +56,30 @@ public class Projectile : MonoBehaviour
     /// </summary>
     private void OnAttack()
     {
-        Collider2D hitEnemy = Physics2D.OverlapCircle(new Vector2(transform.position.x + 0.4f * direction, transform.position.y), 1f, hero);
-        if (hitEnemy != null)
+        Collider2D hitHero = Physics2D.OverlapCircle(new Vector2(transform.position.x + 0.4f * direction, transform.position.y), 1f, hero);
+        if (hitHero != null)
         {
-            StartCoroutine(EnemyOnAttack(hitEnemy));
+            StartCoroutine(HeroOnAttack(hitHero));
 
             if (samurai != null)
             {
-                hitEnemy.GetComponent<Hero>().GetDamage();
+                hitHero.GetComponent<Hero>().GetDamage();
             }
             if (archer != null)
             {
-                hitEnemy.GetComponent<ArcherHero>().GetDamage();
+                hitHero.GetComponent<ArcherHero>().GetDamage();
             }
         }
     }
 
 
-    IEnumerator EnemyOnAttack(Collider2D enemy)
+    IEnumerator HeroOnAttack(Collider2D hero)
     {
-        var enemyColor = enemy.GetComponentInChildren<SpriteRenderer>();
+        var heroColor = hero.GetComponentInChildren<SpriteRenderer>();
         // Tints the hit target red for 0.2 seconds.
-        enemyColor.color = new Color(1f, 0.4375f, 0.4375f);
+        heroColor.color = new Color(1f, 0.4375f, 0.4375f);
         yield return new WaitForSeconds(0.2f);
-        enemyColor.color = new Color(1f, 1f, 1f);
+        heroColor.color = new Color(1f, 1f, 1f);
     }
 
     public void SetDirection(float _direction)

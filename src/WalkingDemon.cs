@@ -51,10 +51,10 @@ public class WalkingDemon : Entity
 
     protected IEnumerator HeroOnAttack(Collider2D hero)
     {
-        var enemyColor = hero.GetComponentInChildren<SpriteRenderer>();
-        enemyColor.color = new Color(1.0f, 0.4375f, 0.4375f);
+        var heroColor = hero.GetComponentInChildren<SpriteRenderer>();
+        heroColor.color = new Color(1.0f, 0.4375f, 0.4375f);
         yield return new WaitForSeconds(0.2f);
-        enemyColor.color = new Color(1f, 1f, 1f);
+        heroColor.color = new Color(1f, 1f, 1f);
     }
 
     protected void OnTriggerEnter2D(Collider2D collision)
